@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ID : MonoBehaviour {
+	public int _ID; 
+}
