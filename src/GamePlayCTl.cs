@@ -1,12 +1,9 @@
 using LormeTix.Bridge;
-using DG.Tweening;
 using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.Events;
-using UnityEngine.UI;
 
 public class GamePlayCTl : MonoBehaviour
 {

@@ -333,6 +333,7 @@ public class MainMenu : MonoBehaviour {
         _Coin.text = Func.instance.Coin.ToString();
     }
     public void HidePnlVip() {
+        _PnlVip.SetActive(false);
     }
 
     ///Hàm Billing
