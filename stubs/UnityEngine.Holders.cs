@@ -63,7 +63,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool isPlaying;
 
         public void Play() { isPlaying = true; }

@@ -235,7 +235,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { _Values[key] = value; }
         public static void SetFloat(string key, float value) { _Values[key] = value; }
         public static void SetString(string key, string value) { _Values[key] = value; }
-        public static bool HasKey(string key) { return _Values.ContainsKey(key); }
         public static void DeleteAll() { _Values.Clear(); }
 
         private static T Get<T>(string key, T defaultValue)

@@ -148,7 +148,7 @@ public static class Host
         }
         else if (what != "")
         {
-            Console.WriteLine("no " + what + " on the circle: the knife goes on to the rim");
+            Console.WriteLine("no " + (what == "coin" ? "apple" : what) + " on the circle: the knife goes on to the rim");
         }
         GameObject wall = parts.First(o => o.tag == "Wall");
         knife.gameObject.SendMessage("OnCollisionEnter", new Collision(wall, wall.transform.position));
