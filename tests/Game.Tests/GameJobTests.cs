@@ -28,13 +28,18 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J4_J5_SettingAndShopPanelsOpenAndClose()
+    public void J4_SettingPanelOpensAndCloses()
     {
         Do("click MainMenu Setting");
         Assert.True(Shown("PnlSetting"));
         Assert.False(Shown("EffectUnderText"));
         Do("click MainMenu Setting");
         Assert.False(Shown("PnlSetting"));
+    }
+
+    [Fact]
+    public void J5_ShopPanelOpensAndCloses()
+    {
         Do("click MainMenu ShowShopKnife");
         Assert.True(Shown("PnlShopKnife"));
         Do("click MainMenu ShowShopKnife");
