@@ -157,12 +157,13 @@ public static class Host
     /// <summary>Every open panel (an object named Pnl...) and the labels on it.</summary>
     private static void Show()
     {
-        foreach (IGrouping<GameObject, UILabel> panel in Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<UILabel>())
-            .Where(l => l != null).GroupBy(l => Panel(l.gameObject)))
+        List<IGrouping<GameObject, UILabel>> panels = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<UILabel>())
+            .Where(l => l != null).GroupBy(l => Panel(l.gameObject)).ToList();
+        foreach (IGrouping<GameObject, UILabel> panel in panels)
         {
             Console.WriteLine((panel.Key == null ? "screen" : panel.Key.name) + ": " + string.Join(", ", panel.Select(l => Path(l.gameObject) + " \"" + l.text + "\"")));
         }
-        foreach (GameObject open in Engine.Objects.Where(o => o.name.StartsWith("Pnl") && o.activeInHierarchy && !Engine.Objects.Any(l => l.GetComponent<UILabel>() != null && Panel(l) == o)))
+        foreach (GameObject open in Engine.Objects.Where(o => o.name.StartsWith("Pnl") && o.activeInHierarchy && !panels.Any(p => p.Key == o)))
         {
             Console.WriteLine(open.name + ": (no labels)");
         }
