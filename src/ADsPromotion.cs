@@ -20,9 +20,9 @@ public class ADsPromotion : MonoBehaviour
             // object.
             LormeTix.CrossPromotion.Controller.instance.bannerReady.AddListener(ShowBanner);
             LormeTix.CrossPromotion.Controller.instance.videoReady.AddListener(ShowVideo);
-            LormeTix.CrossPromotion.Controller.instance.Init("com.lormetix.knifefruit");
             LormeTix.CrossPromotion.Controller.instance.bannerReady.AddListener(ActiveBanner);
             LormeTix.CrossPromotion.Controller.instance.videoReady.AddListener(ActiveVideo);
+            LormeTix.CrossPromotion.Controller.instance.Init("com.lormetix.knifefruit");
     }
 
     void ActiveIcon()

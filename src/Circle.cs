@@ -224,9 +224,7 @@ public class Circle : MonoBehaviour
         {
             Knife b = knifePrefabs.Spawn(transform, Func.instance.GetPosiKnife(angle[i]));
             b.transform.localPosition = new Vector3(b.transform.localPosition.x, 0.004169774f, b.transform.localPosition.z);
-            // The assignment negates the entry stored in the angle list, so the caller's list
-            // changes sign on every call.
-            b.transform.localEulerAngles = new Vector3(0f, angle[i] *= -1, 180f);
+            b.transform.localEulerAngles = new Vector3(0f, -angle[i], 180f);
             b.SpawnWhenSetAngle();
             _AllKnifes.Add(b);
         }

@@ -196,9 +196,10 @@ public class GamePlayCTl : MonoBehaviour
                     int TurnBoss = UnityEngine.Random.Range(1, 21);
 
                     int indexDataBoss = UnityEngine.Random.Range(1, 11);
-                    // Stage 5 is the first boss. It always uses boss data 1 and, further down, the
-                    // first normal rotation instead of the boss rotation.
-                    if (_Stage == 5)
+                    // Stage 5 is the first boss, made by StartGame while _Stage is still 1. It
+                    // always uses boss data 1 and, further down, the first normal rotation instead
+                    // of the boss rotation.
+                    if (_Stage == 1)
                     {
                         indexDataBoss = 1;
                     }
@@ -214,7 +215,7 @@ public class GamePlayCTl : MonoBehaviour
                     Heath = node["Heath"].AsInt;
                     AngleKnife = Func.instance.ConvertStringToInt(node["AngleKnife"].Value);
                     AngleApple = Func.instance.ConvertStringToInt(node["AngleApple"].Value);
-                    if (_Stage == 5)
+                    if (_Stage == 1)
                     {
                         _animationCurve = _TurnNormal[0]._animationCurve;
                         AngleTo = _TurnNormal[0].AngleTo;

@@ -82,7 +82,7 @@ public class Knife : MonoBehaviour {
     }
 
     IEnumerator RecyCle(float time, GameObject gb) {
-        yield return new WaitForSeconds(1.0f);
+        yield return new WaitForSeconds(time);
         gb.Recycle();
     }
     public void SpawnWhenSetAngle() {

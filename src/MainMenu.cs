@@ -421,9 +421,9 @@ public class MainMenu : MonoBehaviour {
     }
     void ShowDailyBonus() {
         if (Func.instance.CountDaily <= 3) {
-            if (Func.instance.DayLast != DateTime.Now.Day) {
+            if (Func.instance.DayLast != (DateTime.Today - DateTime.MinValue).Days) {
                 _PnlDailyBonus.SetActive(true);
-                Func.instance.DayLast = DateTime.Now.Day;
+                Func.instance.DayLast = (DateTime.Today - DateTime.MinValue).Days;
                 Func.instance.CountDaily++;
                 _EffectShowTextGame.SetActive(false);
                 switch (Func.instance.CountDaily) {

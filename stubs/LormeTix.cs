@@ -57,8 +57,8 @@ namespace LormeTix.Bridge
 
 namespace LormeTix.CrossPromotion
 {
-    /// <summary>Init keeps the app id; its content is ready on the next frame, which raises both
-    /// events. Pictures are blank placeholders and the video a placeholder address.</summary>
+    /// <summary>Init keeps the app id; its content is already at hand, so Init raises both events.
+    /// Pictures are blank placeholders and the video a placeholder address.</summary>
     public class Controller
     {
         internal static Controller _instance;
@@ -74,11 +74,8 @@ namespace LormeTix.CrossPromotion
         public void Init(string appId)
         {
             _AppId = appId;
-            Engine.Later(0f, () =>
-            {
-                bannerReady.Invoke();
-                videoReady.Invoke();
-            });
+            bannerReady.Invoke();
+            videoReady.Invoke();
         }
 
         public Texture2D GetIcon() { return new Texture2D(128, 128); }

@@ -136,6 +136,8 @@ public class GameJobTests : PlayTest
         Assert.StartsWith("Boss:", Text("TxtStage"));
         Assert.Equal(Current.NameBoss, Text("TxtStage").Substring(5));
         Assert.Equal(Color.red, Obj("TxtStage").GetComponent<UILabel>().color);
+        Assert.Equal(6, Current.Health);
+        Assert.Equal(5f, Field<TweenRotation>(Current, "_tweenRotation").duration);
         ClearCircle();
         Assert.True(Shown("SprKnifeDefeated"));
         Do("wait 2");
