@@ -36,12 +36,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random _Random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            _Random = new System.Random(seed);
-        }
+        private static readonly System.Random _Random = new System.Random();
 
         /// <summary>The upper bound is excluded, as in Unity's int Range.</summary>
         public static int Range(int min, int max)
