@@ -19,7 +19,7 @@ public class MenuShopJobTests : PlayTest
         Assert.False(Shown("PnlDailyBonus"));
         Relaunch();
         Assert.False(Shown("PnlDailyBonus"));
-        PlayerPrefs.SetInt("DayLast", DateTime.Now.Day == 1 ? 2 : 1);
+        PlayerPrefs.SetInt("DayLast", (DateTime.Today.AddDays(-1) - DateTime.MinValue).Days);
         Relaunch();
         Assert.True(Shown("PnlDailyBonus"));
         Assert.Contains("Day1 can't be clicked", Do("click Day1"));
