@@ -242,21 +242,21 @@ public class GamePlayCTl : MonoBehaviour
                     // boss cadence.
                     if (_Stage >= 2 && _Stage < 5)
                     {
-                        turnx = _Stage + 5;
+                        _CircleDataRow = _Stage + 5;
                     }
                     else if (_Stage >= 5)
                     {
                         do
                         {
-                            turnx = UnityEngine.Random.Range(3, 10);
-                        } while (turnx == 5);
+                            _CircleDataRow = UnityEngine.Random.Range(3, 10);
+                        } while (_CircleDataRow == 5);
                     }
                     else
                     {
-                        turnx = turn;                       
+                        _CircleDataRow = turn;                       
                     }
 
-                    node = Func.instance.NodeCircleData(turnx);
+                    node = Func.instance.NodeCircleData(_CircleDataRow);
                     _animationCurve = _TurnNormal[node["Type"].AsInt - 1]._animationCurve;
                     AngleTo = _TurnNormal[node["Type"].AsInt - 1].AngleTo;
                     Duration = _TurnNormal[node["Type"].AsInt - 1].Duration;
@@ -413,19 +413,11 @@ public class GamePlayCTl : MonoBehaviour
             // Set before the shot so that further taps are ignored until InstantiateKnife gives a
             // new knife.
             _isHaveKnife = true;
-            if(HeathBar == 1)
-            {
-                _KnifeCurrent.Shot(75);
-            }
-            else
-            {
-                _KnifeCurrent.Shot(75);
-            }
+            _KnifeCurrent.Shot(75);
         }
     }
 
-    int turnx;
-    private int circlrasdas;
+    int _CircleDataRow;
 
     IEnumerator _Test()
     {
@@ -465,8 +457,7 @@ public class GamePlayCTl : MonoBehaviour
     IEnumerator LerpAtoB(float a, float b, float duration)
     {
         float i = 0;
-        float speed = 2f;
-        float rate = (1.0f / duration) * 1f;
+        float rate = 1.0f / duration;
         while(i < 1)
         {
             i += 0.02f * rate;
