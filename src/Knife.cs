@@ -61,7 +61,7 @@ public class Knife : MonoBehaviour {
             }
             ParticleSystem Effect = _EffectHitKnife.Spawn(ObjectPool._instance.transform, contact.point);
             Effect.Play();
-            StartCoroutine(RecyCle(Effect.duration, Effect.gameObject));
+            StartCoroutine(RecycleEffect(Effect.duration, Effect.gameObject));
             Recycle();
             //---set SoundCHe
             GamePlayCTl._instance.PlaySoundChe();
@@ -81,9 +81,9 @@ public class Knife : MonoBehaviour {
         }
     }
 
-    IEnumerator RecyCle(float time, GameObject gb) {
+    IEnumerator RecycleEffect(float time, GameObject effect) {
         yield return new WaitForSeconds(time);
-        gb.Recycle();
+        effect.Recycle();
     }
     public void SpawnWhenSetAngle() {
         if (_rigi == null) {
@@ -114,9 +114,9 @@ public class Knife : MonoBehaviour {
             _Trail.Clear();
         }
     }
-    void Stop(Transform  transform) {
+    void Stop(Transform parent) {
         _rigi.isKinematic = true;
-        this.transform.SetParent(transform);
+        transform.SetParent(parent);
         _rigi.useGravity = true;
         _IsHitWall = true;
         if (Func.instance.Sound == 1) {
