@@ -29,7 +29,7 @@ public class Circle : MonoBehaviour
     [SerializeField]
     private TweenPosition _tweenPosition;
     private bool _IsHaveData;
-    List<ParticleSystem> _ALlParticle = new List<ParticleSystem>();
+    List<ParticleSystem> _AllParticle = new List<ParticleSystem>();
     [SerializeField]
     private AudioSource AudioSource;
     [SerializeField]
@@ -62,7 +62,7 @@ public class Circle : MonoBehaviour
         Effect.startColor = _color;
         Effect.Play();
         // Hit particles are kept so Recycle can return them to the pool after the break.
-        _ALlParticle.Add(Effect);
+        _AllParticle.Add(Effect);
 
         _tweenScale.ResetToBeginning();
         _tweenScale.enabled = true;
@@ -213,7 +213,7 @@ public class Circle : MonoBehaviour
         _tweenRotation.style = style;
         _tweenRotation.duration = duration;
         _tweenRotation.to = new Vector3(0f, y, 0f);
-        // The tween is disabled while parts are reset and restarted by RoateCircle at the end.
+        // The tween is disabled while parts are reset and restarted by RotateCircle at the end.
         _tweenRotation.enabled = false;
 
         _ResetCircle(layer);
@@ -240,10 +240,10 @@ public class Circle : MonoBehaviour
             c.gameObject.layer = layer;
             c.transform.localEulerAngles = new Vector3(90f, 0f);
         }
-        RoateCircle();
+        RotateCircle();
     }
 
-    public void RoateCircle()
+    public void RotateCircle()
     {
         _tweenRotation.ResetToBeginning();
         _tweenRotation.enabled = true;
@@ -294,7 +294,7 @@ public class Circle : MonoBehaviour
     IEnumerator Recycle()
     {
         yield return new WaitForSeconds(3f);
-        foreach (ParticleSystem item in _ALlParticle)
+        foreach (ParticleSystem item in _AllParticle)
         {
             item.gameObject.Recycle();
         }
@@ -303,7 +303,7 @@ public class Circle : MonoBehaviour
             item.Recycle();
         }
         _AllCoin.Clear();
-        _ALlParticle.Clear();
+        _AllParticle.Clear();
         gameObject.Recycle();
     }
 

@@ -151,7 +151,7 @@ public class GamePlayCTl : MonoBehaviour
                 layer = 9;
             }
         }
-        _CircleCurrent.RoateCircle();
+        _CircleCurrent.RotateCircle();
         HeathBar = _CircleCurrent.Health;        
         SetHeathKnifeBar(HeathBar);
         SetHeathDFBar(HeathBar);
