@@ -27,23 +27,23 @@ public class CameraFl : MonoBehaviour
         {
             // Aims 10 units above the target on y with z at 0; z is then replaced by -1.9 so the
             // camera depth never follows the target.
-            _newPosi = Vector3.SmoothDamp(transform.position, new Vector3(_Target.position.x, _Target.position.y + 5 + 5f, 0f), ref _Velocity, _time);
-            Vector3 pp = _newPosi;
-            pp.z = -1.9f;
-            transform.position = pp;
+            _newPosi = Vector3.SmoothDamp(transform.position, new Vector3(_Target.position.x, _Target.position.y + 10f, 0f), ref _Velocity, _time);
+            Vector3 position = _newPosi;
+            position.z = -1.9f;
+            transform.position = position;
         }
     }
 
-    public void Set(Vector3 Posifrom, Vector3 Posito, Vector3 RoatFrom, Vector3 RoatTo, float duration)
+    public void Set(Vector3 PosiFrom, Vector3 PosiTo, Vector3 RotaFrom, Vector3 RotaTo, float duration)
     {
         tweenPosition.ResetToBeginning();
-        tweenPosition.from = Posifrom;
-        tweenPosition.to = Posito;
+        tweenPosition.from = PosiFrom;
+        tweenPosition.to = PosiTo;
         tweenPosition.enabled = true;
 
         tweenRotation.ResetToBeginning();
-        tweenRotation.from = RoatFrom;
-        tweenRotation.to = RoatTo;
+        tweenRotation.from = RotaFrom;
+        tweenRotation.to = RotaTo;
         tweenRotation.enabled = true;
 
         // Both tweens get the same duration so position and rotation finish together.
