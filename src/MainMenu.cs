@@ -120,7 +120,7 @@ public class MainMenu : MonoBehaviour {
     private UI2DSprite _SpriteCoc;
 
 
-    IEnumerator _ecec() {
+    IEnumerator _SpawnTest() {
         while (true) {
             yield return new WaitForSeconds(UnityEngine.Random.Range(3f, 5f));
             Instantiate(_test, Parent);
