@@ -26,39 +26,39 @@ public class BtnPack : MonoBehaviour
             Unlock();
         });
         // IDs 1 to 4 map to store product ids; any other ID sends "default" as the product.
-        string ID1 = "default";
+        string productId = "default";
         switch (ID)
         {
             case 1:
-                ID1 = "knife_pack_1_099";
+                productId = "knife_pack_1_099";
                 break;
             case 2:
-                ID1 = "knife_pack_2_199";
+                productId = "knife_pack_2_199";
                 break;
             case 3:
-                ID1 = "knife_pack_3_299";
+                productId = "knife_pack_3_299";
                 break;
             case 4:
-                ID1 = "knife_pack_4_499";
+                productId = "knife_pack_4_499";
                 break;
             default:
                 break;
         }
-            BridgeController.instance.PurchaseProduct(ID1, myCallback);
+            BridgeController.instance.PurchaseProduct(productId, myCallback);
     }
 
     private void Unlock()
     {
-        List<int> Solk = Func.instance.AllKnifePackShop(ID);
-        foreach(int id in Solk)
+        List<int> knifeIds = Func.instance.AllKnifePackShop(ID);
+        foreach(int id in knifeIds)
         {
             ShopKnife._instance.UnlockWithID(id);
         }
 
         // The list is read, changed and assigned back so the Pack setter runs with the new value.
-        List<int> a = Func.instance.Pack;
-        a.Add(ID);
-        Func.instance.Pack = a;
+        List<int> packs = Func.instance.Pack;
+        packs.Add(ID);
+        Func.instance.Pack = packs;
         transform.GetChild(0).gameObject.SetActive(false);
     }
 }

@@ -48,9 +48,9 @@ public class DailyBonus : MonoBehaviour
     {
         // The list is read, changed and assigned back so the DailyID setter runs; the id is added
         // with no duplicate check.
-        List<int> a = Func.instance.DailyID;
-        a.Add(ID);
-        Func.instance.DailyID = a;
+        List<int> dailyIds = Func.instance.DailyID;
+        dailyIds.Add(ID);
+        Func.instance.DailyID = dailyIds;
         _DaySprite.sprite2D = _DayLock;
         MainMenu._instance.SetCoin(CoinGet);
         MainMenu._instance._UnActiveDailyBonus();

@@ -67,9 +67,9 @@ public class ShopKnife : MonoBehaviour
 
     public void UnlockWithID(int id)
     {
-        List<int> a = Func.instance.Weapon;
-        a.Add(id);
-        Func.instance.Weapon = a;
+        List<int> weapons = Func.instance.Weapon;
+        weapons.Add(id);
+        Func.instance.Weapon = weapons;
         foreach (BtnKnifeInShop btn in _AllBtnKnife)
         {
             if (btn.ID == id)
