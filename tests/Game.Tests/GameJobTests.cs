@@ -7,7 +7,7 @@ using Xunit;
 public class GameJobTests : PlayTest
 {
     [Fact]
-    public void J1_LaunchShowsTheSavedStateOnTheMenu()
+    public void LaunchShowsTheSavedStateOnTheMenu()
     {
         Assert.Equal("0", Text("TxtCoin"));
         Assert.Equal("Level:1", Text("TxtBestLevel"));
@@ -28,7 +28,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J4_SettingPanelOpensAndCloses()
+    public void SettingPanelOpensAndCloses()
     {
         Do("click MainMenu Setting");
         Assert.True(Shown("PnlSetting"));
@@ -38,7 +38,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J5_ShopPanelOpensAndCloses()
+    public void ShopPanelOpensAndCloses()
     {
         Do("click MainMenu ShowShopKnife");
         Assert.True(Shown("PnlShopKnife"));
@@ -47,7 +47,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J6_VipPanelSlidesInAndOut()
+    public void VipPanelSlidesInAndOut()
     {
         Assert.False(Shown("PnlVip"));
         Do("click MainMenu ShowPnlVip", "wait 0.5");
@@ -58,7 +58,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J8_RateFacebookTermsPolicyAndTopUpDoTheirPart()
+    public void RateFacebookTermsPolicyAndTopUpDoTheirPart()
     {
         Assert.Contains("rating page would open", Do("click MainMenu Rate"));
         Assert.Contains("Facebook", Do("click MainMenu Fb"));
@@ -68,7 +68,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J10_PlayStartsANormalGame()
+    public void PlayStartsANormalGame()
     {
         Do("click MainMenu PlayGame");
         Assert.True(Shown("PnlUIGamePlay"));
@@ -87,7 +87,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J11_AThrowLandsInTheRim()
+    public void AThrowLandsInTheRim()
     {
         Do("click MainMenu PlayGame");
         Knife first = KnifeReady;
@@ -102,7 +102,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J12_ClearingACircleMovesTheStackAndStageOn()
+    public void ClearingACircleMovesTheStackAndStageOn()
     {
         Do("click MainMenu PlayGame");
         Circle first = Current;
@@ -126,7 +126,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J13_TheFifthCircleIsABossWithAReward()
+    public void TheFifthCircleIsABossWithAReward()
     {
         Do("click MainMenu PlayGame");
         for (int i = 0; i < 4; i++)
@@ -155,7 +155,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J13_ContinueAfterABossGoesOnWithoutTheVideo()
+    public void ContinueAfterABossGoesOnWithoutTheVideo()
     {
         Do("click MainMenu PlayGame");
         for (int i = 0; i < 5; i++)
@@ -171,7 +171,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J14_CuttingAnAppleGivesTwoCoins()
+    public void CuttingAnAppleGivesTwoCoins()
     {
         Do("click MainMenu PlayGame");
         for (int i = 0; i < 100 && Apple() == null; i++)
@@ -194,7 +194,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J15_J16_ALossOffersOneContinueByVideo()
+    public void ALossOffersOneContinueByVideo()
     {
         Do("click MainMenu PlayGame", "tap", "tap knife", "wait 0.5");
         Assert.True(Shown("PnlContinue"));
@@ -216,7 +216,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J15_J17_NoThanksEndsTheRunAndHomeShowsTheBests()
+    public void NoThanksEndsTheRunAndHomeShowsTheBests()
     {
         Do("click MainMenu PlayGame", "tap", "tap", "tap knife", "wait 2.5", "click GamePlay NoThank");
         Assert.True(Shown("PnlEndGame"));
@@ -232,7 +232,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J15_J17_TheContinueTimesOutAndReplayStartsAfresh()
+    public void TheContinueTimesOutAndReplayStartsAfresh()
     {
         Do("click MainMenu PlayGame", "tap", "tap knife", "wait 13");
         Assert.True(Shown("PnlContinue"));
@@ -250,7 +250,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J18_ChallengesCountLevelsAndKeepTheirBestScore()
+    public void ChallengesCountLevelsAndKeepTheirBestScore()
     {
         Do("click MainMenu PlayGameChallenges");
         Assert.Equal("Level 1", Text("TxtStage"));
@@ -272,7 +272,7 @@ public class GameJobTests : PlayTest
     }
 
     [Fact]
-    public void J19_TheCameraFollowsItsTargetAndPlaysItsMoves()
+    public void TheCameraFollowsItsTargetAndPlaysItsMoves()
     {
         CameraFl camera = Obj("Main Camera").GetComponent<CameraFl>();
         camera.Set(Vector3.zero, new Vector3(0f, 3f, -2f), Vector3.zero, new Vector3(30f, 0f, 0f), 0.5f);

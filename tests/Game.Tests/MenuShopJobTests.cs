@@ -7,7 +7,7 @@ using Xunit;
 public class MenuShopJobTests : PlayTest
 {
     [Fact]
-    public void J2_EachDayOpensTheBonusAndOneUnclaimedDayPays()
+    public void EachDayOpensTheBonusAndOneUnclaimedDayPays()
     {
         Assert.True(Shown("PnlDailyBonus"));
         Assert.Equal(1, Func.instance.CountDaily);
@@ -29,7 +29,7 @@ public class MenuShopJobTests : PlayTest
     }
 
     [Fact]
-    public void J3_TheGiftPaysThenCountsDownOverARestart()
+    public void TheGiftPaysThenCountsDownOverARestart()
     {
         Do("click MainMenu GetGift");
         int coins = Func.instance.Coin;
@@ -50,7 +50,7 @@ public class MenuShopJobTests : PlayTest
     }
 
     [Fact]
-    public void J7_RemoveAdsHidesItsButtonsOnlyWhenPaid()
+    public void RemoveAdsHidesItsButtonsOnlyWhenPaid()
     {
         Assert.Contains("remove_ads_199 is not paid", Do("click MainMenu RemoveAds1"));
         Assert.True(Obj("BtnRemoveAds1").activeSelf);
@@ -67,7 +67,7 @@ public class MenuShopJobTests : PlayTest
     }
 
     [Fact]
-    public void J9_ARewardedAdGivesFiftyCoins()
+    public void ARewardedAdGivesFiftyCoins()
     {
         Do("click MainMenu Cong50Coin");
         Assert.Equal(50, Func.instance.Coin);
@@ -75,7 +75,7 @@ public class MenuShopJobTests : PlayTest
     }
 
     [Fact]
-    public void J20_TheShopShowsEveryKnifeLockedOrOwned()
+    public void TheShopShowsEveryKnifeLockedOrOwned()
     {
         Assert.Equal(9, Obj("Grid").transform.childCount);
         Assert.Equal("Knife0", Child("BtnKnife0", "SprKnife").GetComponent<UISprite>().spriteName);
@@ -87,7 +87,7 @@ public class MenuShopJobTests : PlayTest
     }
 
     [Fact]
-    public void J21_AnOwnedKnifeIsEquippedAndALockedOneOnlyShown()
+    public void AnOwnedKnifeIsEquippedAndALockedOneOnlyShown()
     {
         Func.instance.Weapon = new System.Collections.Generic.List<int> { 0, 3 };
         Relaunch();
@@ -109,7 +109,7 @@ public class MenuShopJobTests : PlayTest
     }
 
     [Fact]
-    public void J22_APackUnlocksItsKnivesOnlyWhenPaid()
+    public void APackUnlocksItsKnivesOnlyWhenPaid()
     {
         Do("click MainMenu ShowShopKnife");
         Assert.Contains("knife_pack_1_099 is not paid", Do("click Pack1"));
@@ -132,7 +132,7 @@ public class MenuShopJobTests : PlayTest
     }
 
     [Fact]
-    public void J23_CrossPromotionShowsItsBannerAndVideo()
+    public void CrossPromotionShowsItsBannerAndVideo()
     {
         Assert.True(Shown("SprBanner"));
         Assert.NotNull(Obj("SprBanner").GetComponent<UI2DSprite>().sprite2D);
