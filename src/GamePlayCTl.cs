@@ -70,7 +70,7 @@ public class GamePlayCTl : MonoBehaviour
     [SerializeField] private GameObject _PnlContinue;
     [SerializeField] private GameObject _PnlEndGame;
     [SerializeField] private UI2DSprite _CircleCountDown;
-    private Coroutine _CoroTimeCoutDown;
+    private Coroutine _CoroTimeCountDown;
 
     [SerializeField] private AudioSource _audioSource;
     [SerializeField] private AudioClip _SoundTik;
@@ -909,7 +909,7 @@ public class GamePlayCTl : MonoBehaviour
         if (_IsContinue)
         {
             _IsContinue = false;
-            _CoroTimeCoutDown = StartCoroutine(_TimeCountDown());
+            _CoroTimeCountDown = StartCoroutine(_TimeCountDown());
         }
         else
         {
@@ -969,7 +969,7 @@ public class GamePlayCTl : MonoBehaviour
     /// </summary>
     public void NoThank()
     {
-        StopCoroutine(_CoroTimeCoutDown);
+        StopCoroutine(_CoroTimeCountDown);
         ShowPnlEndGame();
         MainMenu._instance._PlaySoundButton();
     }
@@ -984,7 +984,7 @@ public class GamePlayCTl : MonoBehaviour
         {
             HeathBar += 1;
             SetHeathKnifeBar(HeathBar);
-            StopCoroutine(_CoroTimeCoutDown);
+            StopCoroutine(_CoroTimeCountDown);
             _PnlContinue.SetActive(false);
             InstantiateKnife();
         });

@@ -153,7 +153,7 @@ public class MainMenu : MonoBehaviour {
         SetCoin(0);
 
         _instance = this;
-        _CoroGetGift = StartCoroutine(_GiftTimeCoutDown(TimeGift));
+        _CoroGetGift = StartCoroutine(_GiftTimeCountDown(TimeGift));
 
         _TxtBestStage.text = "Stage:" + Func.instance.StageBest;
         _TxtBestScore.text = "Best:" + Func.instance.ScoreBest;
@@ -182,10 +182,10 @@ public class MainMenu : MonoBehaviour {
         SetCoin(coin);
         _TxtGiftCoin.text = "+" + coin;
         _PnlGift.GetComponent<AudioSource>().Play();
-        _CoroGetGift = StartCoroutine(_GiftTimeCoutDown(300));
+        _CoroGetGift = StartCoroutine(_GiftTimeCountDown(300));
         _PlaySoundButton();
     }
-    IEnumerator _GiftTimeCoutDown(float time) {
+    IEnumerator _GiftTimeCountDown(float time) {
         TweenColor colorCountDown2 = _TxtTimeGiftCountDown2.GetComponent<TweenColor>();
         colorCountDown2.ResetToBeginning();
         colorCountDown2.enabled = false;
