@@ -421,9 +421,10 @@ public class MainMenu : MonoBehaviour {
     }
     void ShowDailyBonus() {
         if (Func.instance.CountDaily <= 3) {
-            if (Func.instance.DayLast != (DateTime.Today - DateTime.MinValue).Days) {
+            int today = (DateTime.Today - DateTime.MinValue).Days;
+            if (Func.instance.DayLast != today) {
                 _PnlDailyBonus.SetActive(true);
-                Func.instance.DayLast = (DateTime.Today - DateTime.MinValue).Days;
+                Func.instance.DayLast = today;
                 Func.instance.CountDaily++;
                 _EffectShowTextGame.SetActive(false);
                 switch (Func.instance.CountDaily) {
